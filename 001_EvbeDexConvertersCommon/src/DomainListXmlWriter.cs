@@ -26,12 +26,13 @@ namespace EvbeDex.Converters.Common
         public DomainListXmlWriter( string filePath, bool overwrite )
         {
             // With overwrite false, the existing entries are loaded first so the rewrite in the
-            // constructor keeps them.
+            // constructor keeps them; with overwrite true the list starts empty.
             this.overwrite = overwrite;
             this.filePath = filePath;
 
             // Load the current domains
-            LoadCurrentDomains();
+            if( !overwrite )
+                LoadCurrentDomains();
 
             // Rewrite the xml file
             Rewrite();

@@ -10,6 +10,11 @@ using EvbeDex.Converters.Common;
 namespace MerakConverter
 {
     /// <summary>
+    /// Called by a ConversionDomain when its domain is done
+    /// </summary>
+    public delegate void convertCompleteDelegate();
+
+    /// <summary>
     ///  This class contains the logic to do the actual conversion for the domain assigned to it
     /// </summary>
     public class ConversionDomain
@@ -77,7 +82,7 @@ namespace MerakConverter
                 if (add)
                 {
                     Converter.SM.AliasList.Add(alias);
-                    progress.AddLog("Adding domain alias '" + DomainName + "' for domain '" + s + "'");
+                    progress.AddLog("Adding domain alias '" + s + "' for domain '" + DomainName + "'");
                 }
             }
 
@@ -125,9 +130,8 @@ namespace MerakConverter
                 writer.WriteElementString("isSmtpAuthenticationRequired", Converter.SM.RequireSMTPAuth.ToString());
                 writer.WriteElementString("listCommandAddress", "stServ");
 
-                // The admin element is written whenever PrimaryDomainAdmin is non-null, even when
-                // it is empty.
-                if (PrimaryDomainAdmin != null && PrimaryDomainAdmin.Length >= 0)
+                // The admin element is written only when the domain has an admin.
+                if (PrimaryDomainAdmin != null && PrimaryDomainAdmin.Length > 0)
                     writer.WriteElementString("mainDomainAdmin", PrimaryDomainAdmin);
 
                 writer.WriteElementString("maxAliases", 0.ToString()); // Merak doesn't seem to have an UI enforced limit                
@@ -201,7 +205,7 @@ namespace MerakConverter
         private void GetUsersInfo()
         {
             userInfo = ToolInterface.ExportUsers(DomainName, ("U_UserName U_Type U_Alias U_Name U_EmailAlias " +
-                "U_Mailbox U_Password U_Authmode U_AccountType U_DomainAdmin U_AccountDisabled U_UseRemoteAddress " +
+                "U_Mailbox U_Password U_Authmode U_AccountType U_Admin U_DomainAdmin U_AccountDisabled U_UseRemoteAddress " +
                 "U_RemoteAddress U_ForwardTo U_MailboxPath U_MaxBox U_MaxBoxSize U_Respond M_Alias M_Name M_OwnerAddress " +
                 "M_SendAllLists M_ListFile M_AddToSubject M_HeaderFile M_FooterFile M_MembersOnly M_DigestConfirmed " +
                 "M_ModeratedPassword M_MaxList M_MaxListSize").Split(' '));
@@ -596,9 +600,9 @@ namespace MerakConverter
 
                 foreach (FileInfo file in fileInfo)
                 {
-                    // POP files get uids in GetFiles order starting at 0, because POP folders
+                    // POP files get uids in GetFiles order starting at 1, because POP folders
                     // carry no uid index.
-                    CopyPOPMessage(uidValue++, newDirPath, ref grpManager, SMFI, messages, ref dirSize, file);
+                    CopyPOPMessage(++uidValue, newDirPath, ref grpManager, SMFI, messages, ref dirSize, file);
                 }
 
                 SMFI.messages = messages.ToArray();
@@ -677,7 +681,7 @@ namespace MerakConverter
             // 20040813163641.AA0000000000.TMP
             DateTime internalDate = DateTimeFromFilename(file);
 
-            // uid comes from a counter that starts at 0 and goes up once per file, so lastUid
+            // uid comes from a counter that starts at 1 and goes up once per file, so lastUid
             // tracks the last one assigned.
             if (uid > SMFI.lastUid)
                 SMFI.lastUid = (uint)uid;

@@ -321,6 +321,9 @@ namespace MerakConverter
         // Called to create the ZallaLio domain list.
         private static void CreateDomainList()
         {
+            // Test mode writes nothing to ZallaLio.
+            if (SM.TestMode)
+                return;
             // Create the domain list.
             // Save it.
             string clist_location = SM.DomainListPath;

@@ -21,7 +21,15 @@ namespace MerakConverter
 
         public static bool InitMerak(string path)
         {
-            MerakType = Type.GetTypeFromProgID("IceWarpServer.APIObject");
+            try
+            {
+                MerakType = Type.GetTypeFromProgID("IceWarpServer.APIObject");
+            }
+            catch (NotImplementedException)
+            {
+                // No COM activation (Mono): use the stand-in assembly beside the program
+                MerakType = Type.GetType("IceWarpServer.APIObject, IceWarpServer", true);
+            }
             Merak = Activator.CreateInstance(MerakType);
 
             if (Merak == null)
