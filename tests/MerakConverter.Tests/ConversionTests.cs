@@ -38,11 +38,6 @@ namespace MerakConverter.Tests
             this.run = run;
         }
 
-        private static string[] Select(XmlDocument doc, string xpath)
-        {
-            return doc.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.Value).ToArray();
-        }
-
         [Fact]
         public void ConvertsEachDomainAndKeepsTheDomainListEntries()
         {
@@ -51,9 +46,9 @@ namespace MerakConverter.Tests
             Assert.DoesNotContain("Unable to process", run.Log);
 
             XmlDocument list = Wizard.Xml(Path.Combine(run.Folder, "domainList.xml"));
-            Assert.Equal(new[] { "old.example", "example.com", "example.org" }, Select(list, "/DomainList/Domain/@name"));
+            Assert.Equal(new[] { "old.example", "example.com", "example.org" }, Wizard.Values(list, "/DomainList/Domain/@name"));
             Assert.Equal(run.Domain("example.com"), list.SelectSingleNode("//Domain[@name='example.com']/@directory").Value);
-            Assert.Equal(new[] { "alias.example", "example.net" }, Select(list, "/DomainList/DomainAlias/@name"));
+            Assert.Equal(new[] { "alias.example", "example.net" }, Wizard.Values(list, "/DomainList/DomainAlias/@name"));
             Assert.Equal("example.com", list.SelectSingleNode("//DomainAlias[@name='example.net']/@domain").Value);
 
             XmlDocument accounts = Wizard.Xml(run.Domain("example.com/accountList.xml"));
@@ -86,7 +81,7 @@ namespace MerakConverter.Tests
         {
             string inbox = run.Domain("example.com/Users/john/Inbox");
             XmlDocument index = Wizard.Xml(Path.Combine(inbox, "folderIndex.xml"));
-            Assert.Equal(new[] { "1", "2" }, Select(index, "//Message/@uid").OrderBy(u => u).ToArray());
+            Assert.Equal(new[] { "1", "2" }, Wizard.Values(index, "//Message/@uid").OrderBy(u => u).ToArray());
             Assert.Equal("2", index.DocumentElement.GetAttribute("lastUid"));
 
             Dictionary<uint, byte[]> stored = Directory.GetFiles(inbox, "*.grp").SelectMany(f => Wizard.ReadGroupFile(f)).ToDictionary(p => p.Key, p => p.Value);
@@ -99,7 +94,7 @@ namespace MerakConverter.Tests
             }
 
             XmlDocument account = Wizard.Xml(run.Domain("example.com/Users/john/accountIndex.xml"));
-            Assert.Equal(new[] { "Sent", "Inbox" }, Select(account, "//Mailbox/@name"));
+            Assert.Equal(new[] { "Sent", "Inbox" }, Wizard.Values(account, "//Mailbox/@name"));
             Assert.Equal(index.DocumentElement.GetAttribute("size"), account.SelectSingleNode("//Mailbox[@name='Inbox']/@size").Value);
         }
 
@@ -118,13 +113,13 @@ namespace MerakConverter.Tests
             Assert.Equal("\\Deleted", sub.SelectSingleNode("//Message[@uid='1']/@flags").Value);
 
             XmlDocument account = Wizard.Xml(run.Domain("example.com/Users/mary/accountIndex.xml"));
-            Assert.Equal(new[] { "Inbox", Path.Combine("Inbox", "Projects") }, Select(account, "//Mailbox/@name"));
+            Assert.Equal(new[] { "Inbox", Path.Combine("Inbox", "Projects") }, Wizard.Values(account, "//Mailbox/@name"));
         }
 
         [Fact]
         public void WritesAliasesAndMailingLists()
         {
-            Func<string, string[]> addresses = alias => Select(Wizard.Xml(run.Domain("example.com/Alias/" + alias + "/aliasList.xml")), "//@*[local-name()='address']");
+            Func<string, string[]> addresses = alias => Wizard.Values(Wizard.Xml(run.Domain("example.com/Alias/" + alias + "/aliasList.xml")), "//@*[local-name()='address']");
             Assert.Equal(new[] { "john@example.com", "mary@example.com" }, addresses("sales"));
             Assert.Equal(new[] { "john" }, addresses("jsmith"));
 

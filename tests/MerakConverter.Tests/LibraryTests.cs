@@ -11,7 +11,7 @@ namespace MerakConverter.Tests
     {
         private static string[] Select(string path, string xpath)
         {
-            return Wizard.Xml(path).SelectNodes(xpath).Cast<XmlNode>().Select(n => n.Value).ToArray();
+            return Wizard.Values(Wizard.Xml(path), xpath);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -124,6 +125,11 @@ namespace MerakConverter.Tests
             XmlDocument doc = new XmlDocument();
             doc.Load(path);
             return doc;
+        }
+
+        public static string[] Values(XmlDocument doc, string xpath)
+        {
+            return doc.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.Value).ToArray();
         }
 
         /// <summary>Reads a group file: each message's bytes under its uid.</summary>
