@@ -43,8 +43,8 @@ namespace EvbeDex.Converters.Common
         /// </summary>
         public void LoadCurrentDomains()
         {
-            // A missing or unreadable file is ignored, so the constructor then writes a list
-            // holding only what was loaded before the error.
+            // A missing file is ignored. Any other error reaches the caller, so the constructor
+            // does not rewrite a list that was read only in part.
             try
             {
                 // Open the file for reading
@@ -73,7 +73,7 @@ namespace EvbeDex.Converters.Common
                     }
                 }
             }
-            catch{}
+            catch( FileNotFoundException ){}
         }
 
         /// <summary>
@@ -129,11 +129,14 @@ namespace EvbeDex.Converters.Common
                     // rely on that.
                     sw.WriteLine( "<DomainList>" );
 
-                    // Loop thru the domains in the domain hash
+                    // Loop thru the domains in the domain hash; AddDomain changes it under the
+                    // same lock
+                    lock( domainHash.SyncRoot )
                     foreach( string key in domainHash.Keys )
                         sw.WriteLine( string.Format( "<Domain name=\"{0}\" directory=\"{1}\" />", SecurityElement.Escape( key ), SecurityElement.Escape( (string)domainHash[ key ] ) ) );
 
                     // Loop thru the domain aliases in the domain alias hash
+                    lock( domainAliasHash.SyncRoot )
                     foreach( string key in domainAliasHash.Keys )
                         sw.WriteLine( string.Format( "<DomainAlias name=\"{0}\" domain=\"{1}\"></DomainAlias>", SecurityElement.Escape( key ), SecurityElement.Escape( (string)domainAliasHash[ key ] ) ) );
 

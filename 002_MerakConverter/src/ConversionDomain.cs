@@ -25,6 +25,7 @@ namespace MerakConverter
         private Dictionary<string, Dictionary<string, string>> userInfo;
         private Dictionary<string, string> domainInfo;
         private Dictionary<string, List<string>> userAliases = new Dictionary<string, List<string>>();
+        private List<string> convertedUsers = new List<string>();
         public List<string> Aliases = new List<string>();
         public string DomainName;
         public string PrimaryDomainAdmin;
@@ -243,6 +244,7 @@ namespace MerakConverter
                 }
 
                 progress.UsersComplete++;
+                convertedUsers.Add(user);
                 // The current user is finished and counted before the cancel check, so a cancel
                 // stops between accounts, and the aliases and account list are still written for
                 // what was done.
@@ -335,16 +337,19 @@ namespace MerakConverter
                 writer.Formatting = Formatting.Indented;
                 writer.WriteStartDocument();
                 writer.WriteStartElement("AddressList");
-                foreach (string key in userInfo.Keys)
+                foreach (string key in convertedUsers)
                 {
                     Dictionary<string, string> ui = userInfo[key];
+                    string type = GetStringValue(ui, "U_Type");
+                    // The type written here must match the branch taken in ConvertUsers, and only
+                    // the accounts it reached are listed. U_Type values other than "0" and "1"
+                    // are not converted.
+                    if (type != "0" && type != "1")
+                        continue;
                     writer.WriteStartElement("Address");
                     writer.WriteAttributeString("name", GetStringValue(ui, "U_UserName"));
-                    string type = GetStringValue(ui, "U_Type");
                     bool remoteAddress = GetBoolValue(ui, "U_UseRemoteAddress");
-                    // The type written here must match the branch taken in ConvertUsers. U_Type
-                    // values other than "0" are labelled List even when they were not converted.
-                    if (remoteAddress)
+                    if (type == "0" && remoteAddress)
                         writer.WriteAttributeString("type", "Alias");
                     else
                         writer.WriteAttributeString("type", type == "0" ? "User" : "List");
@@ -722,11 +727,6 @@ namespace MerakConverter
             }
             catch { }
             
-            // lastUid must end up as the highest uid in the folder, so it only ever grows as each
-            // message is added.
-            if (uid > SMFI.lastUid)
-                SMFI.lastUid = (uint)uid;
-
             // 1 (Old), 2 (Draft), 4 (Deleted), 8 (PooBox), 
             // 16 (Always Fetch), 32 (Deleted by Pass3 Cleaner)
             m.flags = new MessageFlags(
@@ -746,12 +746,19 @@ namespace MerakConverter
                 int i = 8;
                 int j = file.Name.ToString().IndexOf('.');
                 // With no index entry the uid is taken from the file name, from the ninth
-                // character up to the first dot; a name shaped like R0000123.imap yields 123. A
-                // name without such digits makes uint.Parse throw, and ConvertUsers logs that and
+                // character up to the first dot; a name of eight characters or less before the
+                // dot is taken from its second character, so R0000123.imap yields 123. A name
+                // without such digits makes uint.Parse throw, and ConvertUsers logs that and
                 // moves on to the next account.
+                if (j <= i)
+                    i = 1;
                 string c = file.Name.ToString().Substring(i, j - i);
                 uid = uint.Parse(c);
             }
+            // lastUid must end up as the highest uid in the folder, so it only ever grows as each
+            // message is added, the file-name fallback included.
+            if (uid > SMFI.lastUid)
+                SMFI.lastUid = (uint)uid;
             m.uid = uid;
 
             GroupFileWriter gmw = grpManager.GetGroupFileWriter(newDir, internalDate);            

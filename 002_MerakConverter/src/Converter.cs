@@ -15,14 +15,14 @@ namespace MerakConverter
         // The string builder responsible for creating the log.
         private System.Text.StringBuilder sbLog = new System.Text.StringBuilder();
 
-        // Clears the log.
-        public void ClearLog()
+        // Clears the first length characters of the log, the text already read.
+        public void ClearLog(int length)
         {
             // Writes come from the conversion threads and reads from the UI, so every use of sbLog
             // takes this lock.
             lock (sbLog)
             {
-                sbLog.Remove(0, sbLog.Length);
+                sbLog.Remove(0, length);
             } 
         }
      
@@ -186,6 +186,8 @@ namespace MerakConverter
         {
             // Initalize progress object.
             progress = new ConversionProgress();
+            // A cancel of an earlier run does not carry over to this one.
+            cancelConversion = false;
 
             // Launch conversion thread in background.
             ThreadStart ts = new ThreadStart(ConversionThread);
@@ -201,8 +203,7 @@ namespace MerakConverter
         // Called to stop the conversion process.
         public static void StopConverting()
         {
-            // Nothing resets this flag, so after a cancel, a later StartConverting ends at the
-            // first domain check.
+            // StartConverting resets this flag for the next run.
             cancelConversion = true;
         }
 
@@ -213,9 +214,6 @@ namespace MerakConverter
 
             progress.AddLog("Begining Conversion Process.\r\n");
             domainsToConvert = new List<ConversionDomain>();
-            // The total counts every selected domain, including those skipped below, so the
-            // percentage may never reach 100.
-            progress.DomainsTotal = ToolInterface.DomainsToConvert.Length;
 
             Dictionary<string, string> DomainTypes = ToolInterface.ExportDomainTypes();
             Dictionary<string, List<string>> aliases = new Dictionary<string, List<string>>();
@@ -256,6 +254,8 @@ namespace MerakConverter
 
                 }
             }
+            // The total counts only the domains queued, not those skipped above.
+            progress.DomainsTotal = domainsToConvert.Count;
 
             // Only the first domain thread is started here; each finished domain calls
             // ConvertThreadComplete, which starts the next, so domains run one at a time in list

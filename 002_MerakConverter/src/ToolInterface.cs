@@ -30,12 +30,13 @@ namespace MerakConverter
                 // No COM activation (Mono): use the stand-in assembly beside the program
                 MerakType = Type.GetType("IceWarpServer.APIObject, IceWarpServer", true);
             }
-            Merak = Activator.CreateInstance(MerakType);
+            // A ProgID that is not registered gives no type, and so no object.
+            Merak = MerakType == null ? null : Activator.CreateInstance(MerakType);
 
             if (Merak == null)
             {
                 MerakType = Type.GetTypeFromProgID("IceWarpServer.APIObject");
-                Merak = Activator.CreateInstance(MerakType);
+                Merak = MerakType == null ? null : Activator.CreateInstance(MerakType);
                 if (Merak == null)
                 {
                     throw new Exception("Unable to Activate APIObject!");

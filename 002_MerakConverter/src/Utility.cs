@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Xml;
 
@@ -37,7 +38,12 @@ namespace MerakConverter
                     }
                 }
             }
-            catch
+            // A missing file is no error: the conversion writes a new list. Any other error
+            // reaches the caller, so that a list read only in part is not rewritten.
+            catch (FileNotFoundException)
+            {
+            }
+            catch (DirectoryNotFoundException)
             {
             }
         }

@@ -141,7 +141,7 @@ namespace MerakConverter
             {
                 return null;
             }
-            return wizardFrameList[0];
+            return wizardFrameList[index];
         }
 
         public WizardFrame MoveNext()

@@ -7,6 +7,7 @@ namespace MerakConverter
         public frmYesNo(string title, string message)
         {
             InitializeComponent();
+            Text = title;
             MessageText.Text = message;
             MessageText.SelectionStart = 0;
             MessageText.SelectionLength = 0;

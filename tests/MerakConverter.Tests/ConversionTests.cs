@@ -111,6 +111,9 @@ namespace MerakConverter.Tests
             Assert.Equal("\\Seen", index.SelectSingleNode("//Message[@uid='1']/@flags").Value);
             XmlDocument sub = Wizard.Xml(Path.Combine(Path.Combine(inbox, "Projects"), "folderIndex.xml"));
             Assert.Equal("\\Deleted", sub.SelectSingleNode("//Message[@uid='1']/@flags").Value);
+            // R0000123.imap has no entry in imapindex.dat: its uid comes from its name
+            Assert.Equal(new[] { "1", "123" }, Wizard.Values(sub, "//Message/@uid").OrderBy(u => u).ToArray());
+            Assert.Equal("123", sub.DocumentElement.GetAttribute("lastUid"));
 
             XmlDocument account = Wizard.Xml(run.Domain("example.com/Users/mary/accountIndex.xml"));
             Assert.Equal(new[] { "Inbox", Path.Combine("Inbox", "Projects") }, Wizard.Values(account, "//Mailbox/@name"));
@@ -155,11 +158,14 @@ namespace MerakConverter.Tests
             string log = Wizard.Convert(folder, false, true);
 
             Assert.Contains("Conversion canceled!", log);
-            Assert.DoesNotContain("Begining conversion process for domain", log);
+            Assert.DoesNotContain("Begining conversion process for domain: example.org", log);
             string domainList = File.ReadAllText(Path.Combine(folder, "domainList.xml"));
             Assert.NotEqual(Wizard.DomainListText, domainList);
             Assert.Contains("old.example", domainList);
-            Assert.False(Directory.Exists(Path.Combine(folder, "Domains")));
+            Assert.False(Directory.Exists(Path.Combine(folder, "Domains", "example.org")));
+
+            // the cancel does not carry over to the next conversion
+            Assert.Contains("Conversion complete!", Wizard.Convert(folder, true, false));
             Directory.Delete(folder, true);
         }
     }

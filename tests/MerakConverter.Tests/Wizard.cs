@@ -102,21 +102,16 @@ namespace MerakConverter.Tests
             Find<CheckBox>(about, "chkTestMode").Checked = testMode;
             about.DoValidate();
 
-            Converter.cancelConversion = cancel;
-            try
-            {
-                Converter.StartConverting();
-                DateTime end = DateTime.Now.AddMinutes(2);
-                while (!Converter.progress.ConversionComplete && DateTime.Now < end)
-                    Thread.Sleep(50);
-                Assert.True(Converter.progress.ConversionComplete);
-                // the domain list is written under this lock once the run is complete
-                lock (Converter.domainsToConvert) { }
-            }
-            finally
-            {
-                Converter.cancelConversion = false;
-            }
+            Converter.StartConverting();
+            // as Stop Conversion does, at once
+            if (cancel)
+                Converter.StopConverting();
+            DateTime end = DateTime.Now.AddMinutes(2);
+            while (!Converter.progress.ConversionComplete && DateTime.Now < end)
+                Thread.Sleep(50);
+            Assert.True(Converter.progress.ConversionComplete);
+            // the domain list is written under this lock once the run is complete
+            lock (Converter.domainsToConvert) { }
             return Converter.progress.Log;
         }
 

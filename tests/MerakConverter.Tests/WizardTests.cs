@@ -39,6 +39,7 @@ namespace MerakConverter.Tests
             Wizard.Find<CheckBox>(form.PageWelcome, "chkAccept").Checked = true;
             form.MoveNext(true, true);
             Assert.Same(form.PageImport, form.currentFrame.Control);
+            Assert.Same(form.currentFrame, form.wizardFrames.GetCurrentFrame());
             Assert.True(Wizard.Find<Button>(form, "BackButton").Enabled);
 
             Wizard.Find<Button>(form, "BackButton").PerformClick();
@@ -107,6 +108,12 @@ namespace MerakConverter.Tests
             Wizard.Find<TextBox>(page, "txtRelativeDomainPath").Text = rooted;
             Assert.True(page.DoValidate());
             Assert.Equal(rooted, Converter.SM.DomainPath);
+
+            // a missing list is a new one; a list that can't be read whole is not taken
+            Utility.LoadDomainlist(Path.Combine(folder, "none/domainList.xml"));
+            Assert.Empty(Converter.SM.DomainList);
+            File.WriteAllText(domainListPath, Wizard.DomainListText.Replace("</DomainList>", "<Domain"));
+            Assert.ThrowsAny<System.Xml.XmlException>(() => Utility.LoadDomainlist(domainListPath));
             Directory.Delete(folder, true);
         }
 

@@ -28,13 +28,13 @@ namespace MerakConverter.WizardPages
 
         public DialogResult ShowYesNoError(string errortext)
         {
-            return ShowYesNoError(errortext, this.Parent.Text);
+            return ShowYesNoError(errortext, this.ParentForm.Text);
         }
 
         private DialogResult ShowYesNoError(string errortext, string title)
         {
-            frmYesNo frm = new frmYesNo(title, errortext);
-            return frm.ShowDialog(this);
+            using (frmYesNo frm = new frmYesNo(title, errortext))
+                return frm.ShowDialog(this);
         }
 
         protected override void Dispose(bool disposing)

@@ -44,13 +44,13 @@ namespace MerakConverter.WizardPages
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            // The log is read then cleared each tick, so text is appended once; anything written
-            // between the read and ClearLog would be lost.
+            // The text read is cleared each tick, so it is appended once; anything written
+            // between the read and ClearLog stays for the next tick.
             string logOutput = Converter.progress.Log;
             if (logOutput.Length > 0)
             {
                 this.txtLog.AppendText(logOutput);
-                Converter.progress.ClearLog();
+                Converter.progress.ClearLog(logOutput.Length);
             }
 
             // ProgressBar throws if the value is outside 0 to 100, so the percentages must stay in

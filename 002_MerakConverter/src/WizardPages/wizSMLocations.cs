@@ -59,7 +59,16 @@ namespace MerakConverter.WizardPages
             Converter.SM.RequireSMTPAuth = this.chkRequireSMTPAuth.Checked;
 
             // The domains and aliases already in the list are kept when the conversion rewrites it.
-            Utility.LoadDomainlist(domainListPath);
+            try
+            {
+                Utility.LoadDomainlist(domainListPath);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Unable to read the domain list '" + domainListPath + "':\r\n\r\n" + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+
+                return false;
+            }
 
             return true;
         }
