@@ -1,9 +1,6 @@
 using System;
-using System.Web;
 using System.Windows.Forms;
 using System.Drawing;
-using System.IO.Compression;
-using System.Resources;
 namespace MerakConverter
 {
     partial class frmMain

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Web;
 using System.Windows.Forms;
-using System.IO.Compression;
-using System.Resources;
 
 namespace MerakConverter
 {
