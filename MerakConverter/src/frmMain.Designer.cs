@@ -127,7 +127,7 @@ namespace MerakConverter
             this.MaximizeBox = false;
             this.Name = "frmMain";
             this.Text = "IceWarp Mail to ZallaLio Converter";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.frmMain_Load);
             this.ResumeLayout(false);
 
         }
@@ -156,7 +156,7 @@ namespace MerakConverter
         private Panel pnlProgress;
         #endregion
         #region Event Handlers
-        private void Form1_Load(object sender, EventArgs e)
+        private void frmMain_Load(object sender, EventArgs e)
         {
             
             SetupWizard();

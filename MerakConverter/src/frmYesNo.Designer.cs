@@ -34,7 +34,7 @@ namespace MerakConverter
             this.MessageText = new System.Windows.Forms.TextBox();
             this.YesButton = new System.Windows.Forms.Button();
             this.NoButton = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.CancelDialogButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
 
             // 
@@ -72,16 +72,16 @@ namespace MerakConverter
             this.NoButton.Text = "No";
             this.NoButton.UseVisualStyleBackColor = true;
             // 
-            // button1
+            // CancelDialogButton
             // 
-            this.button1.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button1.Location = new System.Drawing.Point(303, 200);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 3;
-            this.button1.Text = "button1";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Visible = false;
+            this.CancelDialogButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.CancelDialogButton.Location = new System.Drawing.Point(303, 200);
+            this.CancelDialogButton.Name = "CancelDialogButton";
+            this.CancelDialogButton.Size = new System.Drawing.Size(75, 23);
+            this.CancelDialogButton.TabIndex = 3;
+            this.CancelDialogButton.Text = "button1";
+            this.CancelDialogButton.UseVisualStyleBackColor = true;
+            this.CancelDialogButton.Visible = false;
             // 
             // frmYesNo
             // 
@@ -89,7 +89,7 @@ namespace MerakConverter
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(399, 237);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.CancelDialogButton);
             this.Controls.Add(this.NoButton);
             this.Controls.Add(this.YesButton);
             this.Controls.Add(this.MessageText);
@@ -106,6 +106,6 @@ namespace MerakConverter
         private TextBox MessageText;
         private Button YesButton;
         private Button NoButton;
-        private Button button1;
+        private Button CancelDialogButton;
     }
 }

@@ -71,9 +71,9 @@ namespace MerakConverter.Tests
             Assert.Equal(new[] { "example.com", "example.org" }, list.Items.Cast<string>().ToArray());
             Assert.Equal("0/2 domains selected", total.Text);
 
-            Wizard.Find<Button>(page, "button1").PerformClick();
+            Wizard.Find<Button>(page, "SelectAllButton").PerformClick();
             Assert.Equal("2/2 domains selected", total.Text);
-            Wizard.Find<Button>(page, "button2").PerformClick();
+            Wizard.Find<Button>(page, "DeselectAllButton").PerformClick();
             Assert.Equal("0/2 domains selected", total.Text);
 
             list.SetSelected(1, true);

@@ -11,8 +11,8 @@ namespace MerakConverter.WizardPages
     {
         private IContainer components;
         private ListBox DomainsListBox;
-        private Button button1;
-        private Button button2;
+        private Button SelectAllButton;
+        private Button DeselectAllButton;
         private Label TotalText;
 
         public wizChooseDomains()
@@ -20,19 +20,19 @@ namespace MerakConverter.WizardPages
             this.InitializeComponent();
         }
 
-        private void listBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void DomainsListBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             TotalText.Text = String.Format("{0}/{1} domains selected", DomainsListBox.SelectedItems.Count, DomainsListBox.Items.Count);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void SelectAllButton_Click(object sender, EventArgs e)
         {
             // select all
             for (int i = 0; i < DomainsListBox.Items.Count; i++)
                 DomainsListBox.SetSelected(i, true);
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void DeselectAllButton_Click(object sender, EventArgs e)
         {
             // deselect all
             for (int i = 0; i < DomainsListBox.Items.Count; i++)
@@ -104,8 +104,8 @@ namespace MerakConverter.WizardPages
         private void InitializeComponent()
         {
             this.DomainsListBox = new ListBox();
-            this.button1 = new Button();
-            this.button2 = new Button();
+            this.SelectAllButton = new Button();
+            this.DeselectAllButton = new Button();
             this.TotalText = new Label();
             base.SuspendLayout();
             this.DomainsListBox.Anchor = ((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right));
@@ -117,23 +117,23 @@ namespace MerakConverter.WizardPages
             this.DomainsListBox.Size = new System.Drawing.Size(690, 285);
             this.DomainsListBox.Sorted = true;
             this.DomainsListBox.TabIndex = 0;
-            this.DomainsListBox.SelectedIndexChanged += new EventHandler(listBox1_SelectedIndexChanged);
-            this.button1.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-            this.button1.Location = new System.Drawing.Point(0x271, 0x12d);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(0x4b, 0x17);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Select All";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(button1_Click);
-            this.button2.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-            this.button2.Location = new System.Drawing.Point(0x220, 0x12d);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(0x4b, 0x17);
-            this.button2.TabIndex = 2;
-            this.button2.Text = "Deselect All";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new EventHandler(button2_Click);
+            this.DomainsListBox.SelectedIndexChanged += new EventHandler(DomainsListBox_SelectedIndexChanged);
+            this.SelectAllButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+            this.SelectAllButton.Location = new System.Drawing.Point(0x271, 0x12d);
+            this.SelectAllButton.Name = "SelectAllButton";
+            this.SelectAllButton.Size = new System.Drawing.Size(0x4b, 0x17);
+            this.SelectAllButton.TabIndex = 1;
+            this.SelectAllButton.Text = "Select All";
+            this.SelectAllButton.UseVisualStyleBackColor = true;
+            this.SelectAllButton.Click += new EventHandler(SelectAllButton_Click);
+            this.DeselectAllButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+            this.DeselectAllButton.Location = new System.Drawing.Point(0x220, 0x12d);
+            this.DeselectAllButton.Name = "DeselectAllButton";
+            this.DeselectAllButton.Size = new System.Drawing.Size(0x4b, 0x17);
+            this.DeselectAllButton.TabIndex = 2;
+            this.DeselectAllButton.Text = "Deselect All";
+            this.DeselectAllButton.UseVisualStyleBackColor = true;
+            this.DeselectAllButton.Click += new EventHandler(DeselectAllButton_Click);
             this.TotalText.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.TotalText.Location = new System.Drawing.Point(8, 0x132);
             this.TotalText.Name = "TotalText";
@@ -142,8 +142,8 @@ namespace MerakConverter.WizardPages
             this.TotalText.Text = "0/0 domains selected";
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.Controls.Add(this.TotalText);
-            base.Controls.Add(this.button2);
-            base.Controls.Add(this.button1);
+            base.Controls.Add(this.DeselectAllButton);
+            base.Controls.Add(this.SelectAllButton);
             base.Controls.Add(this.DomainsListBox);
             base.Name = "wizChooseDomains";
             base.Size = new Size(0x2cb, 0x14e);

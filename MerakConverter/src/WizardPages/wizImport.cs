@@ -13,7 +13,7 @@ namespace MerakConverter.WizardPages
         private IContainer components;
         private Label label1;
         private TextBox txtToolPath;
-        private Button button1;
+        private Button BrowseButton;
         private OpenFileDialog openFileDialog1;
         private Label label2;
 
@@ -22,7 +22,7 @@ namespace MerakConverter.WizardPages
             this.InitializeComponent();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void BrowseButton_Click(object sender, EventArgs e)
         {
             openFileDialog1.FileName = "tool.exe";
             openFileDialog1.Filter = "tool.exe|tool.exe";
@@ -99,7 +99,7 @@ namespace MerakConverter.WizardPages
         {
             this.label1 = new Label();
             this.txtToolPath = new TextBox();
-            this.button1 = new Button();
+            this.BrowseButton = new Button();
             this.openFileDialog1 = new OpenFileDialog();
             this.label2 = new Label();
             base.SuspendLayout();
@@ -114,13 +114,13 @@ namespace MerakConverter.WizardPages
             this.txtToolPath.Size = new Size(0x14f, 20);
             this.txtToolPath.TabIndex = 1;
             this.txtToolPath.Text = "c:\\Program Files\\IceWarp\\tool.exe";
-            this.button1.Location = new Point(0x15d, 0x30);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(0x4b, 0x17);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "Browse";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(button1_Click);
+            this.BrowseButton.Location = new Point(0x15d, 0x30);
+            this.BrowseButton.Name = "BrowseButton";
+            this.BrowseButton.Size = new Size(0x4b, 0x17);
+            this.BrowseButton.TabIndex = 2;
+            this.BrowseButton.Text = "Browse";
+            this.BrowseButton.UseVisualStyleBackColor = true;
+            this.BrowseButton.Click += new EventHandler(BrowseButton_Click);
             this.openFileDialog1.FileName = "openFileDialog1";
             this.label2.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
             this.label2.Location = new Point(5, 0x71);
@@ -130,7 +130,7 @@ namespace MerakConverter.WizardPages
             this.label2.Text = "It is recommended that you stop IceWarp before continuing to the next step.";
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.Controls.Add(this.label2);
-            base.Controls.Add(this.button1);
+            base.Controls.Add(this.BrowseButton);
             base.Controls.Add(this.txtToolPath);
             base.Controls.Add(this.label1);
             base.Name = "wizImport";

@@ -11,7 +11,7 @@ namespace MerakConverter.WizardPages
         private IContainer components;
         private Label label1;
         private TextBox txtDomainListPath;
-        private Button button1;
+        private Button BrowseButton;
         private OpenFileDialog openFileDialog1;
         private Label label2;
         private TextBox txtRelativeDomainPath;
@@ -24,7 +24,7 @@ namespace MerakConverter.WizardPages
             this.InitializeComponent();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void BrowseButton_Click(object sender, EventArgs e)
         {
             openFileDialog1.FileName = "domainList.xml";
             openFileDialog1.Filter = "domainList.xml|domainList.xml";
@@ -86,7 +86,7 @@ namespace MerakConverter.WizardPages
         {
             this.label1 = new Label();
             this.txtDomainListPath = new TextBox();
-            this.button1 = new Button();
+            this.BrowseButton = new Button();
             this.openFileDialog1 = new OpenFileDialog();
             this.label2 = new Label();
             this.txtRelativeDomainPath = new TextBox();
@@ -105,13 +105,13 @@ namespace MerakConverter.WizardPages
             this.txtDomainListPath.Size = new Size(0x14f, 20);
             this.txtDomainListPath.TabIndex = 1;
             this.txtDomainListPath.Text = "c:\\Program Files\\ZallaLio\\domainList.xml";
-            this.button1.Location = new Point(0x15d, 0x30);
-            this.button1.Name = "button1";
-            this.button1.Size = new Size(0x4b, 0x17);
-            this.button1.TabIndex = 2;
-            this.button1.Text = "Browse";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(button1_Click);
+            this.BrowseButton.Location = new Point(0x15d, 0x30);
+            this.BrowseButton.Name = "BrowseButton";
+            this.BrowseButton.Size = new Size(0x4b, 0x17);
+            this.BrowseButton.TabIndex = 2;
+            this.BrowseButton.Text = "Browse";
+            this.BrowseButton.UseVisualStyleBackColor = true;
+            this.BrowseButton.Click += new EventHandler(BrowseButton_Click);
             this.openFileDialog1.FileName = "openFileDialog1";
             this.label2.Location = new Point(5, 0x55);
             this.label2.Name = "label2";
@@ -146,7 +146,7 @@ namespace MerakConverter.WizardPages
             base.Controls.Add(this.label3);
             base.Controls.Add(this.txtRelativeDomainPath);
             base.Controls.Add(this.label2);
-            base.Controls.Add(this.button1);
+            base.Controls.Add(this.BrowseButton);
             base.Controls.Add(this.txtDomainListPath);
             base.Controls.Add(this.label1);
             base.Name = "wizSMLocations";
