@@ -276,21 +276,21 @@ namespace MerakConverter
         /// Converts a user account that is type alias by creating the correct settings for Genesis
         /// </summary>
         /// <param name="user"></param>
-        /// <param name="cuserInfo"></param>
-        private void ConvertAlias(string user, Dictionary<string, string> cuserInfo)
+        /// <param name="settings"></param>
+        private void ConvertAlias(string user, Dictionary<string, string> settings)
         {
             if (Converter.SM.TestMode)
                 return;
 
             // Alias folders are named by U_UserName, and each one holds a single aliasList.xml
             // that is overwritten on every run.
-            string destDir = Path.Combine(Path.Combine(Converter.SM.DomainPath, DomainName + "\\Alias"), GetStringValue(cuserInfo, "U_UserName"));
+            string destDir = Path.Combine(Path.Combine(Converter.SM.DomainPath, DomainName + "\\Alias"), GetStringValue(settings, "U_UserName"));
             Directory.CreateDirectory(destDir);
             using (FileStream fs = new FileStream(Path.Combine(destDir, "aliasList.xml"), FileMode.Create))
             using (StreamWriter w = new StreamWriter(fs))
             {
-				string val = GetStringValue(cuserInfo, "U_RemoteAddress");
-				string [] companies = val.Split(';');
+				string val = GetStringValue(settings, "U_RemoteAddress");
+				string [] addresses = val.Split(';');
 				StringBuilder sb = new StringBuilder();
 				sb.Append("<?xml version=\"1.0\" standalone=\"yes\"?>\r\n");
 				sb.Append("<AliasDataSet xmlns=\"http://tempuri.org/AliasDataSet.xsd\">\r\n");
@@ -317,10 +317,10 @@ namespace MerakConverter
 				sb.Append("  <AliasConfig>\r\n");
 				// The values are inserted without XML escaping, so names or addresses with '<' or
 				// '&' end up in the file as they are.
-				sb.Append(String.Format("    <name>{0}</name>\r\n", GetStringValue(cuserInfo, "U_UserName")));
+				sb.Append(String.Format("    <name>{0}</name>\r\n", GetStringValue(settings, "U_UserName")));
 				sb.Append("  </AliasConfig>\r\n");
-				foreach (string comp in companies)
-					sb.Append(String.Format("  <Address d2p1:address=\"{0}\" xmlns:d2p1=\"http://tempuri.org/AliasDataSet.xsd\" />\r\n", comp));
+				foreach (string address in addresses)
+					sb.Append(String.Format("  <Address d2p1:address=\"{0}\" xmlns:d2p1=\"http://tempuri.org/AliasDataSet.xsd\" />\r\n", address));
 				sb.Append("</AliasDataSet>");
 				w.WriteLine(sb.ToString());
             }
@@ -535,8 +535,8 @@ namespace MerakConverter
                 writer.WriteStartElement("UserDataSet");
                 writer.WriteStartElement("UserConfig");
                 writer.WriteElementString("userName", GetStringValue(settings, "U_UserName"));
-                // Only the encrypted password is written, through Utility.EncryptPassword.
-                writer.WriteElementString("importpassword", Utility.EncryptPassword(GetStringValue(settings, "U_Password")));
+                // Only the encoded password is written, through Utility.EncodePassword.
+                writer.WriteElementString("importpassword", Utility.EncodePassword(GetStringValue(settings, "U_Password")));
                 if (GetBoolValue(settings, "U_Admin") || GetBoolValue(settings, "U_DomainAdmin"))
                     writer.WriteElementString("securityLevel", "domainAdmin");
                 writer.WriteElementString("fullName", GetStringValue(settings, "U_Name"));

@@ -77,7 +77,7 @@ namespace MerakConverter
             Converter.SM.AliasList.Add(item);
         }
 
-        public static string EncryptPassword(string password)
+        public static string EncodePassword(string password)
         {
             try
             {
