@@ -145,7 +145,7 @@ namespace MerakConverter
                 string ip = GetStringValue(domainInfo, "D_IPAddress");
                 // The server default IP is used when the domain has none.
                 if (ip == "") ip = Converter.SM.DefaultIP;
-                writer.WriteElementString("serverIP", ip.ToString());
+                writer.WriteElementString("serverIP", ip);
 
                 writer.WriteElementString("showContentFilteringMenu", true.ToString());
                 writer.WriteElementString("showDomainAliasMenu", true.ToString());
@@ -289,8 +289,7 @@ namespace MerakConverter
             using (FileStream fs = new FileStream(Path.Combine(destDir, "aliasList.xml"), FileMode.Create))
             using (StreamWriter w = new StreamWriter(fs))
             {
-				string val = GetStringValue(settings, "U_RemoteAddress");
-				string [] addresses = val.Split(';');
+				string [] addresses = GetStringValue(settings, "U_RemoteAddress").Split(';');
 				StringBuilder sb = new StringBuilder();
 				sb.Append("<?xml version=\"1.0\" standalone=\"yes\"?>\r\n");
 				sb.Append("<AliasDataSet xmlns=\"http://tempuri.org/AliasDataSet.xsd\">\r\n");
@@ -590,7 +589,7 @@ namespace MerakConverter
 
                 DirectoryInfo fromDir;
                 if (newDir.ToLowerInvariant() == "inbox")
-                    fromDir = new DirectoryInfo(Path.Combine(originalDir.FullName, ""));
+                    fromDir = new DirectoryInfo(originalDir.FullName);
                 else
                     fromDir = new DirectoryInfo(Path.Combine(originalDir.FullName, newDir));                
 
@@ -689,7 +688,7 @@ namespace MerakConverter
             // uid comes from a counter that starts at 1 and goes up once per file, so lastUid
             // tracks the last one assigned.
             if (uid > SMFI.lastUid)
-                SMFI.lastUid = (uint)uid;
+                SMFI.lastUid = uid;
 
             m.flags = new MessageFlags(false, false, false, false, false, false);
             m.internalDate = internalDate;
@@ -697,7 +696,7 @@ namespace MerakConverter
             // folder total stays a long.
             m.size = (int)file.Length;
             totalSize += file.Length;
-            m.uid = (uint)uid;
+            m.uid = uid;
 
             GroupFileWriter gfw = grpManager.GetGroupFileWriter(newDir, internalDate);
             // The source file path and its uid go to the group file writer for the message's date,
@@ -744,7 +743,7 @@ namespace MerakConverter
             if (uid == 0)
             {                
                 int i = 8;
-                int j = file.Name.ToString().IndexOf('.');
+                int j = file.Name.IndexOf('.');
                 // With no index entry the uid is taken from the file name, from the ninth
                 // character up to the first dot; a name of eight characters or less before the
                 // dot is taken from its second character, so R0000123.imap yields 123. A name
@@ -752,13 +751,13 @@ namespace MerakConverter
                 // moves on to the next account.
                 if (j <= i)
                     i = 1;
-                string c = file.Name.ToString().Substring(i, j - i);
+                string c = file.Name.Substring(i, j - i);
                 uid = uint.Parse(c);
             }
             // lastUid must end up as the highest uid in the folder, so it only ever grows as each
             // message is added, the file-name fallback included.
             if (uid > SMFI.lastUid)
-                SMFI.lastUid = (uint)uid;
+                SMFI.lastUid = uid;
             m.uid = uid;
 
             GroupFileWriter gmw = grpManager.GetGroupFileWriter(newDir, internalDate);            
@@ -774,8 +773,7 @@ namespace MerakConverter
         /// <param name="UserPath">Should be the same path that is supplied to AccountHelper.Serialize</param>
         public void MakeMailboxRootConfigFile(string UserPath)
         {           
-            MailboxInfo[] nullMailbox = new MailboxInfo[0];
-            AccountHelper.Serialize(UserPath, nullMailbox, new string[0]);
+            AccountHelper.Serialize(UserPath, new MailboxInfo[0], new string[0]);
         }
 
         /// <summary>

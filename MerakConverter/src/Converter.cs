@@ -13,7 +13,7 @@ namespace MerakConverter
         public bool ConversionComplete = false;
 
         // The string builder responsible for creating the log.
-        private System.Text.StringBuilder sbLog = new System.Text.StringBuilder();
+        private StringBuilder sbLog = new StringBuilder();
 
         // Clears the first length characters of the log, the text already read.
         public void ClearLog(int length)
@@ -326,11 +326,9 @@ namespace MerakConverter
                 return;
             // Create the domain list.
             // Save it.
-            string clist_location = SM.DomainListPath;
-
             // FileMode.Create replaces any existing domain list. Aliases are written before
             // domains, both in list order.
-            using (FileStream fs = new FileStream(clist_location, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+            using (FileStream fs = new FileStream(SM.DomainListPath, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             using (XmlTextWriter xw = new XmlTextWriter(fs, Encoding.UTF8))
             {
                 xw.Formatting = Formatting.Indented;

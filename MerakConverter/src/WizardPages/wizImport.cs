@@ -78,10 +78,8 @@ namespace MerakConverter.WizardPages
             ToolInterface.GetServerVariable("c_version");
 
             // Mail and config paths are read after InitMerak so they come from the chosen install.
-            string mailPath = ToolInterface.GetServerVariable("C_System_Storage_Dir_MailPath");
-            Converter.Merak.MailPath = mailPath;
-            string configPath = ToolInterface.GetServerVariable("C_ConfigPath");
-            Converter.Merak.ConfigPath = configPath;
+            Converter.Merak.MailPath = ToolInterface.GetServerVariable("C_System_Storage_Dir_MailPath");
+            Converter.Merak.ConfigPath = ToolInterface.GetServerVariable("C_ConfigPath");
 
             return true;
         }
