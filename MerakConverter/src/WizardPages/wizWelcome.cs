@@ -47,22 +47,22 @@ namespace MerakConverter.WizardPages
             base.SuspendLayout();
             this.label1.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
             this.label1.Font = new Font("Arial", 14.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.label1.Location = new Point(0x19, 0x18);
+            this.label1.Location = new Point(25, 24);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x205, 0x20);
+            this.label1.Size = new Size(517, 32);
             this.label1.TabIndex = 0;
             this.label1.Text = "Welcome to the IceWarp Mail to ZallaLio Converter";
             this.label2.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
-            this.label2.Location = new Point(0x1a, 0x38);
+            this.label2.Location = new Point(26, 56);
             this.label2.Name = "label2";
-            this.label2.Size = new Size(0x205, 0x50);
+            this.label2.Size = new Size(517, 80);
             this.label2.TabIndex = 1;
             this.label2.Text = "This wizard reads the domains, accounts, aliases, mailing lists and mail of your IceWarp server and writes them to ZallaLio's domain folders and domain list.  To continue, accept the license agreement and click on [Next] below.";
             this.chkAccept.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
             this.chkAccept.AutoSize = true;
-            this.chkAccept.Location = new Point(0x1c, 0xf6);
+            this.chkAccept.Location = new Point(28, 246);
             this.chkAccept.Name = "chkAccept";
-            this.chkAccept.Size = new Size(0x15a, 0x11);
+            this.chkAccept.Size = new Size(346, 17);
             this.chkAccept.TabIndex = 2;
             this.chkAccept.Text = "I accept the license agreement";
             this.chkAccept.UseVisualStyleBackColor = true;
@@ -71,7 +71,7 @@ namespace MerakConverter.WizardPages
             base.Controls.Add(this.label2);
             base.Controls.Add(this.label1);
             base.Name = "wizWelcome";
-            base.Size = new Size(0x236, 0x117);
+            base.Size = new Size(566, 279);
             base.ResumeLayout(false);
             base.PerformLayout();
         }
