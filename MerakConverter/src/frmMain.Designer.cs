@@ -166,18 +166,18 @@ namespace MerakConverter
         #region Control Actions
         public void SetupWizard()
         {
-            WizardButtonStates wizEnabledStates = new WizardButtonStates();
-            WizardButtonStates wizDisabledStates = new WizardButtonStates();
-            wizEnabledStates.backButtonState.enabled = false;
+            WizardButtonStates welcomeStates = new WizardButtonStates();
+            WizardButtonStates pageStates = new WizardButtonStates();
+            welcomeStates.backButtonState.enabled = false;
             progressStates.backButtonState.enabled = false;
             progressStates.nextButtonState.enabled = false;
             progressStates.cancelButtonState.enabled = false;
 
-            wizardFrames.Add(new WizardFrame(PageWelcome, wizEnabledStates, "Welcome"));
-            wizardFrames.Add(new WizardFrame(PageImport, wizDisabledStates, "Locate IceWarp"));
-            wizardFrames.Add(new WizardFrame(PageDomains, wizDisabledStates, "Choose Domains"));
-            wizardFrames.Add(new WizardFrame(PageSM, wizDisabledStates, "Locate ZallaLio"));
-            wizardFrames.Add(new WizardFrame(PageStarting, wizDisabledStates, "About to Start"));
+            wizardFrames.Add(new WizardFrame(PageWelcome, welcomeStates, "Welcome"));
+            wizardFrames.Add(new WizardFrame(PageImport, pageStates, "Locate IceWarp"));
+            wizardFrames.Add(new WizardFrame(PageDomains, pageStates, "Choose Domains"));
+            wizardFrames.Add(new WizardFrame(PageSM, pageStates, "Locate ZallaLio"));
+            wizardFrames.Add(new WizardFrame(PageStarting, pageStates, "About to Start"));
             wizardFrames.Add(new WizardFrame(PageProgress, progressStates, "Conversion"));
 
             int idx = 1;
